@@ -91,7 +91,7 @@ namespace ConsoleApp1
                     // the next one, so the 3F 01 pair is seen before its first byte is copied.
                     c = fs.ReadByte();   // Failsafe record version
 
-                    while (c != -1)
+                    while (b != -1)
                     {
                         x1 = string.Format("{0:X2}", b);
                         x2 = string.Format("{0:X2}", c);
@@ -105,8 +105,8 @@ namespace ConsoleApp1
                             break;
                         }
 
-                        // If the input ends before 3F 01 appears, the loop stops on c == -1 and
-                        // the last byte held in b is not written.
+                        // If the input ends before 3F 01 appears, the loop stops on b == -1, after
+                        // the last byte has been written.
                         buf[idx++] = (byte)b;
                         b = c;
                         c = fs.ReadByte();    // Read next byte

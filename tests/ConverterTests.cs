@@ -73,5 +73,16 @@ namespace ConsoleApp1
 
             Assert.Empty(File.ReadAllBytes(dest));
         }
+
+        [Fact]
+        public void InputEndingBeforeStopPairKeepsEveryFailsafeByte()
+        {
+            string raw = Write("raw", header, record, new byte[] { 0x00, 0x16, 0xAA, 0xBB });
+            string dest = Path.Combine(dir, "out");
+
+            Converter.Rip1b(raw, dest);
+
+            Assert.Equal(header.Concat(record).Concat(new byte[] { 0x00, 0x16, 0xAA, 0xBB }), File.ReadAllBytes(dest));
+        }
     }
 }

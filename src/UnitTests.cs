@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Text;
 
 namespace ConsoleApp1
 {
@@ -50,18 +49,13 @@ namespace ConsoleApp1
         /// <exception cref="InvalidDataException">Thrown if the contents differ</exception>
         public static void TwoFilesEqualContents(string f1, string f2)
         {
-            // Both files are decoded as UTF-16 big-endian text and compared as strings. An odd
-            // trailing byte or an invalid sequence becomes a replacement character, so byte-level
-            // differences there may not be detected.
-            StreamReader reader1 = new StreamReader(f1, Encoding.BigEndianUnicode);
-            StreamReader reader2 = new StreamReader(f2, Encoding.BigEndianUnicode);
-            var cont1 = reader1.ReadToEnd();
-            var cont2 = reader2.ReadToEnd();
+            // Both files are read whole and compared byte by byte
+            var cont1 = File.ReadAllBytes(f1);
+            var cont2 = File.ReadAllBytes(f2);
 
-            if (cont1 != cont2)
+            if (!cont1.AsSpan().SequenceEqual(cont2))
             {
-                // Only a content mismatch throws; the readers are not disposed, so both files stay
-                // open after the check.
+                // Only a content mismatch throws
                 throw new InvalidDataException("Files differ!");
             }
         }

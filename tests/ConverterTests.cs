@@ -84,5 +84,16 @@ namespace ConsoleApp1
 
             Assert.Equal(header.Concat(record).Concat(new byte[] { 0x00, 0x16, 0xAA, 0xBB }), File.ReadAllBytes(dest));
         }
+
+        [Fact]
+        public void TwoFilesEqualContentsThrowsOnlyWhenBytesDiffer()
+        {
+            UnitTests.TwoFilesEqualContents(Write("a", record), Write("b", record));
+
+            // A lone surrogate, an odd last byte and a byte-order mark all differ as bytes
+            Assert.Throws<InvalidDataException>(() => UnitTests.TwoFilesEqualContents(Write("c", new byte[] { 0xD8, 0x00 }), Write("d", new byte[] { 0xD8, 0x01 })));
+            Assert.Throws<InvalidDataException>(() => UnitTests.TwoFilesEqualContents(Write("e", new byte[] { 0x00, 0x41, 0x01 }), Write("f", new byte[] { 0x00, 0x41, 0x02 })));
+            Assert.Throws<InvalidDataException>(() => UnitTests.TwoFilesEqualContents(Write("g", new byte[] { 0xFE, 0xFF, 0x00, 0x41 }), Write("h", new byte[] { 0x00, 0x41 })));
+        }
     }
 }

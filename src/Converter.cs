@@ -42,7 +42,7 @@ namespace ConsoleApp1
         /// <param name="dest">Output file path and file name</param>
         public static void Rip1b(string src, string dest)
         {
-            FileStream fs = new FileStream(src, FileMode.Open, FileAccess.Read);
+            using FileStream fs = new FileStream(src, FileMode.Open, FileAccess.Read);
 
             // Read header data bytes
             int b, c, d, e;
@@ -127,7 +127,7 @@ namespace ConsoleApp1
             }
 
             // Write to master file
-            FileStream mast = new FileStream(dest, FileMode.Create, FileAccess.Write);
+            using FileStream mast = new FileStream(dest, FileMode.Create, FileAccess.Write);
             // The output file is created even when no header was found, so a failed search still
             // replaces dest with an empty file.
             mast.Write(buf, 0, idx);
